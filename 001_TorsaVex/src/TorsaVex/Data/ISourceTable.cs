@@ -1,0 +1,9 @@
+namespace TorsaVex.Data
+{
+    /// <summary>
+    /// 数据源表
+    /// </summary>
+    public interface ISourceTable
+    {
+    }
+}
