@@ -9,7 +9,7 @@ namespace TorsaVex.Data.PostgreSQL
     public class PostgreSQLProvider : DbProvider
     {
         public PostgreSQLProvider(string connectionString)
-            : base(connectionString, NpgsqlFactory.Instance, '`', '`', '?')
+            : base(connectionString, NpgsqlFactory.Instance, '"', '"', '@')
         {
         }
 

@@ -53,5 +53,38 @@ namespace TorsaVex.Tests
             DbInterception.Remove(other);
             Assert.Empty(DbInterception.GetInterceptors());
         }
+
+        [Fact]
+        public void InterceptorSeesEachCommandKindBeforeAndAfterWithItsResult()
+        {
+            var db = Db.Provider();
+            db.ExecuteNonQuery(db.CreateSqlCommand("create table intercepted (n int)"));
+            var interceptor = new RecordingInterceptor();
+            DbInterception.Add(interceptor);
+            try
+            {
+                int count = db.ExecuteNonQuery(db.CreateSqlCommand("insert into intercepted values ({0}), ({1})", 1, 2));
+                object sum = db.ExecuteScalar(db.CreateSqlCommand("select sum(n) from intercepted"));
+                DataTable table = db.ExecuteDataTable(db.CreateSqlCommand("select n from intercepted"));
+                IDataReader reader = db.ExecuteReader(db.CreateSqlCommand("select n from intercepted"));
+                reader.Dispose();
+
+                Assert.Equal(2, count);
+                Assert.Equal(new (string, object)[]
+                {
+                    ("NonQueryExecuting", 0), ("NonQueryExecuted", 2),
+                    ("ScalarExecuting", null), ("ScalarExecuted", sum),
+                    ("DataExecuting", null), ("DataExecuted", table),
+                    ("ReaderExecuting", null), ("ReaderExecuted", reader),
+                }, interceptor.Calls);
+            }
+            finally
+            {
+                DbInterception.Remove(interceptor);
+            }
+
+            db.ExecuteNonQuery(db.CreateSqlCommand("delete from intercepted"));
+            Assert.Equal(8, interceptor.Calls.Count);
+        }
     }
 }

@@ -1,4 +1,7 @@
+using System;
+using System.Data;
 using System.Data.Common;
+using TorsaVex.Data.Data.Interception;
 
 namespace TorsaVex.Data
 {
@@ -28,6 +31,131 @@ namespace TorsaVex.Data
             this.leftToken = leftToken;
             this.rightToken = rightToken;
             this.paramPrefixToken = paramPrefixToken;
+        }
+
+        /// <summary>
+        /// 创建带参数的命令
+        /// </summary>
+        /// <param name="sql">SQL语句，{0}、{1}……依次替换为参数</param>
+        /// <param name="values">参数值</param>
+        public DbCommand CreateSqlCommand(string sql, params object[] values)
+        {
+            DbCommand cmd = this.dbFactory.CreateCommand();
+            for (int index = 0; index < values.Length; index++)
+            {
+                string parameterName = this.paramPrefixToken + "p" + index;
+                sql = sql.Replace("{" + index + "}", parameterName);
+                cmd.Parameters.Add(this.CreateParameter(parameterName, values[index]));
+            }
+            cmd.CommandText = sql;
+            return cmd;
+        }
+
+        /// <summary>
+        /// 执行命令，返回受影响的行数
+        /// </summary>
+        /// <param name="cmd">命令</param>
+        public int ExecuteNonQuery(DbCommand cmd)
+        {
+            return this.Execute(cmd, (command, behavior) => command.ExecuteNonQuery(),
+                (interceptor, command, context) => interceptor.NonQueryExecuting(command, context),
+                (interceptor, command, context) => interceptor.NonQueryExecuted(command, context));
+        }
+
+        /// <summary>
+        /// 执行命令，返回读取器；命令自带连接时，连接随读取器关闭而关闭
+        /// </summary>
+        /// <param name="cmd">命令</param>
+        public IDataReader ExecuteReader(DbCommand cmd)
+        {
+            return this.Execute<IDataReader>(cmd, (command, behavior) => command.ExecuteReader(behavior),
+                (interceptor, command, context) => interceptor.ReaderExecuting(command, context),
+                (interceptor, command, context) => interceptor.ReaderExecuted(command, context));
+        }
+
+        /// <summary>
+        /// 执行命令，返回第一行第一列
+        /// </summary>
+        /// <param name="cmd">命令</param>
+        public object ExecuteScalar(DbCommand cmd)
+        {
+            return this.Execute(cmd, (command, behavior) => command.ExecuteScalar(),
+                (interceptor, command, context) => interceptor.ScalarExecuting(command, context),
+                (interceptor, command, context) => interceptor.ScalarExecuted(command, context));
+        }
+
+        /// <summary>
+        /// 执行命令，返回数据表
+        /// </summary>
+        /// <param name="cmd">命令</param>
+        public DataTable ExecuteDataTable(DbCommand cmd)
+        {
+            return (DataTable)this.Execute<object>(cmd, (command, behavior) =>
+                {
+                    DbDataAdapter adapter = this.dbFactory.CreateDataAdapter();
+                    adapter.SelectCommand = command;
+                    DataTable table = new DataTable();
+                    adapter.Fill(table);
+                    return table;
+                },
+                (interceptor, command, context) => interceptor.DataExecuting(command, context),
+                (interceptor, command, context) => interceptor.DataExecuted(command, context));
+        }
+
+        /// <summary>
+        /// 打开一个新连接
+        /// </summary>
+        private DbConnection OpenConnection()
+        {
+            DbConnection connection = this.dbFactory.CreateConnection();
+            connection.ConnectionString = this.connectionString;
+            connection.Open();
+            return connection;
+        }
+
+        /// <summary>
+        /// 执行命令：命令没有连接时打开一个并在执行后关闭（读取器则随其关闭），
+        /// 执行前后依次调用各拦截器
+        /// </summary>
+        /// <param name="cmd">命令</param>
+        /// <param name="run">执行命令，参数为命令与读取器的行为</param>
+        /// <param name="executing">执行前的钩子</param>
+        /// <param name="executed">执行后的钩子</param>
+        private TResult Execute<TResult>(DbCommand cmd, Func<DbCommand, CommandBehavior, TResult> run,
+            Action<IDbCommandInterceptor, DbCommand, DbCommandInterceptionContext<TResult>> executing,
+            Action<IDbCommandInterceptor, DbCommand, DbCommandInterceptionContext<TResult>> executed)
+        {
+            bool ownConnection = cmd.Connection == null;
+            if (ownConnection)
+            {
+                cmd.Connection = this.OpenConnection();
+            }
+
+            var context = new DbCommandInterceptionContext<TResult>();
+            try
+            {
+                cmd = this.PrepareCommand(cmd);
+                IDbCommandInterceptor[] interceptors = DbInterception.GetInterceptors();
+                foreach (IDbCommandInterceptor interceptor in interceptors)
+                {
+                    executing(interceptor, cmd, context);
+                }
+
+                context.Result = run(cmd, ownConnection ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+                foreach (IDbCommandInterceptor interceptor in interceptors)
+                {
+                    executed(interceptor, cmd, context);
+                }
+
+                return context.Result;
+            }
+            finally
+            {
+                if (ownConnection && !(context.Result is IDataReader))
+                {
+                    cmd.Connection.Close();
+                }
+            }
         }
 
         /// <summary>
