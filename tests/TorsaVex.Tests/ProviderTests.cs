@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Linq;
+using TorsaVex.Data;
 using Xunit;
 
 namespace TorsaVex.Tests
@@ -31,6 +33,34 @@ namespace TorsaVex.Tests
                 Assert.True(reader.IsDBNull(0));
             }
             Assert.Equal(ConnectionState.Closed, select.Connection.State);
+        }
+
+        [Fact]
+        public void InsertReturnsEachNewSerialId()
+        {
+            var db = Db.Provider();
+            db.ExecuteNonQuery(db.CreateSqlCommand("create table item (id serial primary key, name varchar(20), qty int)"));
+            string[] fields = { "name", "qty" };
+            Assert.Equal(1L, db.Insert("item", "id", "item_id_seq", fields, new object[] { "a", 10 }));
+            Assert.Equal(2L, db.Insert("item", "id", "item_id_seq", fields, new object[] { "b", 20 }));
+            Assert.Equal(3L, db.Insert("item", "id", "item_id_seq", fields, new object[] { "c", null }));
+
+            DataTable table = db.ExecuteDataTable(db.CreateSqlCommand("select id, name, qty from item order by id"));
+            Assert.Equal(new object[] { 1, "a", 10, 2, "b", 20, 3, "c", DBNull.Value },
+                table.Rows.Cast<DataRow>().SelectMany(row => row.ItemArray));
+        }
+
+        [Fact]
+        public void PagesLimitAndSkipAndLeaveTheSectionReusable()
+        {
+            var db = Db.Provider();
+            db.ExecuteNonQuery(db.CreateSqlCommand("create table paged (id int)"));
+            db.ExecuteNonQuery(db.CreateSqlCommand("insert into paged select generate_series(1, 5)"));
+            var query = new QuerySection<object>(db, "select id from paged where id > {0} order by id", 0);
+
+            Assert.Equal(new object[] { 1, 2 }, query.ToTable(2, 0).Rows.Cast<DataRow>().Select(row => row[0]));
+            Assert.Equal(new object[] { 3, 4 }, query.ToTable(2, 2).Rows.Cast<DataRow>().Select(row => row[0]));
+            Assert.Equal(5, query.ToTable().Rows.Count);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using TorsaVex.Data.Data.Interception;
@@ -100,6 +101,51 @@ namespace TorsaVex.Data
                 },
                 (interceptor, command, context) => interceptor.DataExecuting(command, context),
                 (interceptor, command, context) => interceptor.DataExecuted(command, context));
+        }
+
+        /// <summary>
+        /// 插入一行，返回新行的标识
+        /// </summary>
+        /// <param name="tableName">表名</param>
+        /// <param name="identityField">标识字段</param>
+        /// <param name="sequenceName">标识的序列名</param>
+        /// <param name="fields">字段</param>
+        /// <param name="values">字段的值</param>
+        public object Insert(string tableName, string identityField, string sequenceName, string[] fields, object[] values)
+        {
+            var names = new List<string>();
+            var holders = new List<string>();
+            for (int index = 0; index < fields.Length; index++)
+            {
+                names.Add(this.leftToken + fields[index] + this.rightToken);
+                holders.Add("{" + index + "}");
+            }
+
+            // 不自动增长时由序列取值；自动增长时由数据库填入
+            if (!this.UseAutoIncrement)
+            {
+                names.Add(this.leftToken + identityField + this.rightToken);
+                holders.Add(this.FormatIdentityName(sequenceName));
+            }
+
+            string sql = string.Format("insert into {0}{1}{2} ({3}) values ({4})", this.leftToken, tableName, this.rightToken,
+                string.Join(",", names), string.Join(",", holders));
+            string autoIdSql = string.Format(this.RowAutoID, sequenceName);
+            if (this.SupportBatch)
+            {
+                return this.ExecuteScalar(this.CreateSqlCommand(sql + ";" + autoIdSql, values));
+            }
+
+            // 不支持批量时在同一连接上读取标识，因为序列的当前值只在本会话中可见
+            using (DbConnection connection = this.OpenConnection())
+            {
+                DbCommand insert = this.CreateSqlCommand(sql, values);
+                insert.Connection = connection;
+                this.ExecuteNonQuery(insert);
+                DbCommand select = this.CreateSqlCommand(autoIdSql);
+                select.Connection = connection;
+                return this.ExecuteScalar(select);
+            }
         }
 
         /// <summary>

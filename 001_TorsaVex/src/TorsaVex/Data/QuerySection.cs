@@ -1,3 +1,5 @@
+using System.Data;
+
 namespace TorsaVex.Data
 {
     /// <summary>
@@ -31,6 +33,25 @@ namespace TorsaVex.Data
         {
             this.queryString += " " + sql;
             return this;
+        }
+
+        /// <summary>
+        /// 执行查询，返回数据表
+        /// </summary>
+        public DataTable ToTable()
+        {
+            return this.dbProvider.ExecuteDataTable(this.dbProvider.CreateSqlCommand(this.queryString, this.values));
+        }
+
+        /// <summary>
+        /// 执行分页查询，返回数据表；本查询不变，可再次分页
+        /// </summary>
+        /// <param name="itemCount">每页条数</param>
+        /// <param name="skipCount">跳过条数</param>
+        public DataTable ToTable(int itemCount, int skipCount)
+        {
+            var query = new QuerySection<T>(this.dbProvider, this.queryString, this.values);
+            return this.dbProvider.CreatePageQuery(query, itemCount, skipCount).ToTable();
         }
     }
 }
