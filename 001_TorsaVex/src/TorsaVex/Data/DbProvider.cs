@@ -117,19 +117,18 @@ namespace TorsaVex.Data
             var holders = new List<string>();
             for (int index = 0; index < fields.Length; index++)
             {
-                names.Add(this.leftToken + fields[index] + this.rightToken);
+                names.Add(this.Quote(fields[index]));
                 holders.Add("{" + index + "}");
             }
 
             // 不自动增长时由序列取值；自动增长时由数据库填入
             if (!this.UseAutoIncrement)
             {
-                names.Add(this.leftToken + identityField + this.rightToken);
+                names.Add(this.Quote(identityField));
                 holders.Add(this.FormatIdentityName(sequenceName));
             }
 
-            string sql = string.Format("insert into {0}{1}{2} ({3}) values ({4})", this.leftToken, tableName, this.rightToken,
-                string.Join(",", names), string.Join(",", holders));
+            string sql = string.Format("insert into {0} ({1}) values ({2})", this.Quote(tableName), string.Join(",", names), string.Join(",", holders));
             string autoIdSql = string.Format(this.RowAutoID, sequenceName);
             if (this.SupportBatch)
             {
@@ -146,6 +145,15 @@ namespace TorsaVex.Data
                 select.Connection = connection;
                 return this.ExecuteScalar(select);
             }
+        }
+
+        /// <summary>
+        /// 用名称引号括起名称
+        /// </summary>
+        /// <param name="name">名称</param>
+        private string Quote(string name)
+        {
+            return this.leftToken + name + this.rightToken;
         }
 
         /// <summary>
