@@ -32,7 +32,7 @@ namespace TorsaVex.Data.PostgreSQL
 
         protected override string FormatIdentityName(string name)
         {
-            return string.Format("nextval({0})", name);
+            return string.Format("nextval('{0}')", name);
         }
 
         protected override DbParameter CreateParameter(string parameterName, object val)

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using TorsaVex.Data;
+using TorsaVex.Data.PostgreSQL;
 using Xunit;
 
 namespace TorsaVex.Tests
@@ -48,6 +49,28 @@ namespace TorsaVex.Tests
             DataTable table = db.ExecuteDataTable(db.CreateSqlCommand("select id, name, qty from item order by id"));
             Assert.Equal(new object[] { 1, "a", 10, 2, "b", 20, 3, "c", DBNull.Value },
                 table.Rows.Cast<DataRow>().SelectMany(row => row.ItemArray));
+
+            db.ExecuteNonQuery(db.CreateSqlCommand("create sequence code_seq start 7"));
+            db.ExecuteNonQuery(db.CreateSqlCommand("create table code (id bigint primary key, name varchar(20))"));
+            var bySequence = new SequenceProvider(Environment.GetEnvironmentVariable("TORSAVEX_PG"));
+            Assert.Equal(7L, bySequence.Insert("code", "id", "code_seq", new[] { "name" }, new object[] { "x" }));
+            Assert.Equal(7L, db.ExecuteScalar(db.CreateSqlCommand("select id from code where name = {0}", "x")));
+        }
+
+        /// <summary>
+        /// 不自动增长、由序列取标识的提供程序
+        /// </summary>
+        private class SequenceProvider : PostgreSQLProvider
+        {
+            public SequenceProvider(string connectionString)
+                : base(connectionString)
+            {
+            }
+
+            protected override bool UseAutoIncrement
+            {
+                get { return false; }
+            }
         }
 
         [Fact]

@@ -49,7 +49,10 @@ namespace TorsaVex.Data.Data.Interception
         /// </summary>
         public static IDbCommandInterceptor[] GetInterceptors()
         {
-            return _interceptors.ToArray();
+            lock (_lockObject)
+            {
+                return _interceptors.ToArray();
+            }
         }
     }
 }
