@@ -102,8 +102,7 @@ namespace TorsaVex.Data.PostgreSQL
                 return query;
             }
 
-            var sql = string.Format("limit {0} offset {1}", itemCount, skipCount);
-            query.End(sql);
+            query.End(string.Format("limit {0} offset {1}", itemCount, skipCount));
 
             return query;
         }

@@ -30,15 +30,13 @@ namespace DataRowReaders
             // instead of on the first read.
             this.row = row;
             this.columnNames = new List<string>();
-            string columnName;
 
             foreach (DataColumn column in row.Table.Columns)
             {
                 // Names are stored lowercased so that the Contains checks below, which also
                 // lowercase the caller's name, match without regard to case. For example, a column
                 // "UserName" is stored as "username" and is found by "USERNAME".
-                columnName = column.ColumnName.ToLower();
-                columnNames.Add(columnName);
+                columnNames.Add(column.ColumnName.ToLower());
             }
         }
 
