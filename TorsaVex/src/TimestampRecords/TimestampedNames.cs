@@ -14,7 +14,7 @@ namespace TimestampRecords
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime GetCreatedAt() { return createdAt; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void SetCreatedAt(DateTime f) { createdAt = f; }
+        public void SetCreatedAt(DateTime value) { createdAt = value; }
         DateTime createdAt;
         IList<string> names;
 
