@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using TorsaVex.Data;
 
 namespace DataRowReaders
@@ -23,7 +22,6 @@ namespace DataRowReaders
         /// 初始化RowReader
         /// </summary>
         /// <param name="row"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DataRowReader(DataRow row)
         {
             // The row must not be null. Its Table is read right away, so a null row throws here
@@ -47,7 +45,6 @@ namespace DataRowReaders
         {
             // Returns the row itself, not a copy, so changes made through it show up in later
             // reads.
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return row; }
         }
 
@@ -57,7 +54,6 @@ namespace DataRowReaders
         /// 根据位置判断是否DBNull
         /// </summary>
         /// <param name="index"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDBNull(int index)
         {
             // Reads by position without any range check. An index outside the table's columns
@@ -71,7 +67,6 @@ namespace DataRowReaders
         /// <param name="index"></param>
         public object this[int index]
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return GetValue(index); }
         }
 
@@ -79,7 +74,6 @@ namespace DataRowReaders
         /// 根据位置返回对应的值
         /// </summary>
         /// <param name="index"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetValue(int index)
         {
             // Reads by position without the missing-column guard that the name overloads have, so
@@ -98,7 +92,6 @@ namespace DataRowReaders
         /// </summary>
         /// <typeparam name="TResult"></typeparam>
         /// <param name="index"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TResult GetValue<TResult>(int index)
         {
             // The conversion receives null for a database null. What it returns for a value type
@@ -112,7 +105,6 @@ namespace DataRowReaders
         /// <param name="field">取值名称</param>
         public object this[string field]
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return GetValue(field); }
         }
 
@@ -120,7 +112,6 @@ namespace DataRowReaders
         /// 根据名称判断是否DBNull
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDBNull(string field)
         {
             // A null or empty name counts as a null value rather than an error.
@@ -137,7 +128,6 @@ namespace DataRowReaders
         /// 根据名称返回对应的值
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetValue(string field)
         {
             // A null or empty name gives null, matching IsDBNull(string), which reports true for
@@ -160,7 +150,6 @@ namespace DataRowReaders
         /// 根据名称返回对应值的类型
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TResult GetValue<TResult>(string field)
         {
             // Missing columns, empty names and database nulls all reach the conversion as null, so
@@ -172,7 +161,6 @@ namespace DataRowReaders
         /// 返回String
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetString(string field)
         {
             // Every typed getter by name funnels through GetValue<TResult>(string), so changes to
@@ -184,7 +172,6 @@ namespace DataRowReaders
         /// 返回Byte[]
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBytes(string field)
         {
             return this.GetValue<byte[]>(field);
@@ -194,7 +181,6 @@ namespace DataRowReaders
         /// 返回Int16
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public short GetInt16(string field)
         {
             return this.GetValue<short>(field);
@@ -204,7 +190,6 @@ namespace DataRowReaders
         /// 返回Int32
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetInt32(string field)
         {
             return this.GetValue<int>(field);
@@ -214,7 +199,6 @@ namespace DataRowReaders
         /// 返回Int64
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public long GetInt64(string field)
         {
             return this.GetValue<long>(field);
@@ -224,7 +208,6 @@ namespace DataRowReaders
         /// 返回Decimal
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public decimal GetDecimal(string field)
         {
             return this.GetValue<decimal>(field);
@@ -234,7 +217,6 @@ namespace DataRowReaders
         /// 返回Double
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public double GetDouble(string field)
         {
             return this.GetValue<double>(field);
@@ -244,7 +226,6 @@ namespace DataRowReaders
         /// 返回Float
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetFloat(string field)
         {
             return this.GetValue<float>(field);
@@ -254,7 +235,6 @@ namespace DataRowReaders
         /// 返回Byte
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetByte(string field)
         {
             return this.GetValue<byte>(field);
@@ -264,7 +244,6 @@ namespace DataRowReaders
         /// 返回Boolean
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetBoolean(string field)
         {
             return this.GetValue<bool>(field);
@@ -274,7 +253,6 @@ namespace DataRowReaders
         /// 返回DateTime
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime GetDateTime(string field)
         {
             return this.GetValue<DateTime>(field);
@@ -284,7 +262,6 @@ namespace DataRowReaders
         /// 返回Guid
         /// </summary>
         /// <param name="field">取值名称</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Guid GetGuid(string field)
         {
             // The stored value is handed to ConvertValue as it is. Whether a string is parsed into
@@ -296,7 +273,6 @@ namespace DataRowReaders
         /// 根据字段判断是否DBNull
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsDBNull(Field field)
         {
             // Field lookups use OriginalName, the column name as it appears in the result, so they
@@ -309,7 +285,6 @@ namespace DataRowReaders
         /// 根据字段返回对应的值
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetValue(Field field)
         {
             return this.GetValue(field.OriginalName);
@@ -320,7 +295,6 @@ namespace DataRowReaders
         /// </summary>
         /// <typeparam name="TResult"></typeparam>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TResult GetValue<TResult>(Field field)
         {
             // Every Field overload delegates to the matching name overload, so there is a single
@@ -332,7 +306,6 @@ namespace DataRowReaders
         /// 返回String
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetString(Field field)
         {
             return this.GetString(field.OriginalName);
@@ -342,7 +315,6 @@ namespace DataRowReaders
         /// 返回Byte[]
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] GetBytes(Field field)
         {
             return this.GetBytes(field.OriginalName);
@@ -352,7 +324,6 @@ namespace DataRowReaders
         /// 返回Int16
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public short GetInt16(Field field)
         {
             return this.GetInt16(field.OriginalName);
@@ -362,7 +333,6 @@ namespace DataRowReaders
         /// 返回Int32
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int GetInt32(Field field)
         {
             return this.GetInt32(field.OriginalName);
@@ -372,7 +342,6 @@ namespace DataRowReaders
         /// 返回Int64
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public long GetInt64(Field field)
         {
             return this.GetInt64(field.OriginalName);
@@ -382,7 +351,6 @@ namespace DataRowReaders
         /// 返回Decimal
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public decimal GetDecimal(Field field)
         {
             return this.GetDecimal(field.OriginalName);
@@ -392,7 +360,6 @@ namespace DataRowReaders
         /// 返回Double
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public double GetDouble(Field field)
         {
             return this.GetDouble(field.OriginalName);
@@ -402,7 +369,6 @@ namespace DataRowReaders
         /// 返回Float
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetFloat(Field field)
         {
             return this.GetFloat(field.OriginalName);
@@ -412,7 +378,6 @@ namespace DataRowReaders
         /// 返回Byte
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetByte(Field field)
         {
             return this.GetByte(field.OriginalName);
@@ -422,7 +387,6 @@ namespace DataRowReaders
         /// 返回Boolean
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool GetBoolean(Field field)
         {
             return this.GetBoolean(field.OriginalName);
@@ -432,7 +396,6 @@ namespace DataRowReaders
         /// 返回DateTime
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime GetDateTime(Field field)
         {
             return this.GetDateTime(field.OriginalName);
@@ -442,7 +405,6 @@ namespace DataRowReaders
         /// 返回Guid
         /// </summary>
         /// <param name="field">取值字段</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Guid GetGuid(Field field)
         {
             return this.GetGuid(field.OriginalName);

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
 namespace TimestampRecords
@@ -9,16 +8,12 @@ namespace TimestampRecords
     /// </summary>
     sealed class TimestampedNames
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public IList<string> GetNames() { return names; }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public DateTime GetCreatedAt() { return createdAt; }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCreatedAt(DateTime value) { createdAt = value; }
         DateTime createdAt;
         IList<string> names;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TimestampedNames()
         {
             // The list starts empty, never null. createdAt keeps its default value until
